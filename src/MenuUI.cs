@@ -298,5 +298,14 @@ public class MenuUI : MonoBehaviour
 
     public void ChangeLanguage()
     {
+        if (!settingsIsOpened)
+        {
+            return;
+        }
+
+        timeToCloseSettings = 3.0f;
+        GlobalManager.Instance.SetLanguageSelected((GlobalManager.Instance.GetLanguageSelected() + 1) % languages.Length);
+        languageImage.sprite = languages[GlobalManager.Instance.GetLanguageSelected()];
+        Translation.Instance.ChangeLanguage();
     }
 }

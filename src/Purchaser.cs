@@ -38,6 +38,8 @@ public class Purchaser : MonoBehaviour, IStoreListener
         ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
 
         //add store products
+        builder.AddProduct(PRODUCT_100_DIAMONDS, ProductType.Consumable);
+        builder.AddProduct(PRODUCT_500_DIAMONDS, ProductType.Consumable);
         builder.AddProduct(PRODUCT_1000_DIAMONDS, ProductType.Consumable);
 
         UnityPurchasing.Initialize(this, builder);
