@@ -41,8 +41,8 @@ public static class Scenes
         Child("available", dailyRewards.transform);
         Set(menuUI, "dailyRewardsImage", dailyRewards);
         Fill(menuUI, menu.settingsUI.transform);
-        Get<Image>(menuUI, "audioImage").transform.parent = Get<GameObject>(menuUI, "audioGO").transform;
-        Get<Image>(menuUI, "languageImage").transform.parent = Get<GameObject>(menuUI, "languageGO").transform;
+        Nest(menuUI, "audioGO", "audioImage");
+        Nest(menuUI, "languageGO", "languageImage");
 
         GameModeUI gameMode = menuUI.gameObject.AddComponent<GameModeUI>();
         foreach (string button in new[] { "endlessButton", "timeButton" }) {
@@ -55,6 +55,9 @@ public static class Scenes
         StatisticsUI statistics = Script<StatisticsUI>();
         Set(statistics, "levelsScoreText", new Text[4]);
         Fill(statistics, menu.statisticsUI.transform);
+        Nest(statistics, "endlessScoreGO", "endlessScoreText");
+        Nest(statistics, "timeScoreGO", "timeScoreText");
+        Nest(statistics, "levelsScoreGO", "levelsScoreText", "swipeLevelsStats");
 
         ShopUI shop = Script<ShopUI>();
         Set(shop, "watchAdButton", Child<Button>("watchAdButton", menu.shopUI.transform).gameObject);
@@ -63,6 +66,8 @@ public static class Scenes
         MarketUI market = Script<MarketUI>();
         Set(market, "confirmWindowPanels", new GameObject[2]);
         Fill(market, menu.marketUI.transform);
+        Nest(market, "powersSection", "powerAmountText");
+        Nest(market, "themesSection", "themeNameText", "img1", "img2", "buyButtonText");
 
         Script<Purchaser>();
         Script<PlayAd>();
@@ -125,12 +130,10 @@ public static class Scenes
         Fill(game, game.transform);
         Transform board = game.gameUI.transform;
         game.gameUI.AddComponent<Animator>();
-        GameObject clone = Get<GameObject>(game, "clone");
-        clone.transform.parent = board;
-        clone.AddComponent<Image>();
-        clone.AddComponent<Animator>();
-        Get<Transform>(game, "countdown2secRect").parent = board;
-        Get<Text>(game, "tipsText").transform.parent = game.tipsUI.transform;
+        Get<GameObject>(game, "clone").AddComponent<Image>();
+        Get<GameObject>(game, "clone").AddComponent<Animator>();
+        Nest(game, "gameUI", "clone", "countdown2secRect");
+        Nest(game, "tipsUI", "tipsText");
         Set(game, "countdownImages", Children<Image>("countdownImages", 3, game.countdownUI.transform).ToArray());
         Set(game, "elementsToSortUI", Children<Image>("elementsToSortUI", 5, board));
         foreach (string side in new[] { "leftSortTypesUI", "rightSortTypesUI" }) {
@@ -225,6 +228,20 @@ public static class Scenes
     private static T Get<T>(object _target, string _field)
     {
         return (T)_target.GetType().GetField(_field, FIELDS).GetValue(_target);
+    }
+
+    /// <summary>
+    /// Moves what the script holds in _fields, one object or a list of them, under the object that
+    /// it holds in _section.
+    /// </summary>
+    private static void Nest(Component _script, string _section, params string[] _fields)
+    {
+        Transform section = Get<GameObject>(_script, _section).transform;
+        foreach (string field in _fields) {
+            object held = Get<object>(_script, field);
+            foreach (object part in held as IEnumerable ?? new[] { held })
+                (part as GameObject ?? ((Component)part).gameObject).transform.parent = section;
+        }
     }
 
     /// <summary>
