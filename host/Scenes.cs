@@ -38,7 +38,7 @@ public static class Scenes
 
         MenuUI menuUI = Script<MenuUI>();
         Image dailyRewards = Child<Image>("dailyRewardsImage", menu.menuUI.transform);
-        Child("available", dailyRewards.transform);
+        Child("marker", dailyRewards.transform);
         Set(menuUI, "dailyRewardsImage", dailyRewards);
         Fill(menuUI, menu.settingsUI.transform);
         Nest(menuUI, "audioGO", "audioImage");
