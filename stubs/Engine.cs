@@ -243,10 +243,7 @@ namespace UnityEngine
 
         public T GetComponent<T>()
         {
-            foreach (Component component in components)
-                if (component is T found && component.Alive)
-                    return found;
-            return default;
+            return (T)(object)GetComponent(typeof(T));
         }
 
         public Component GetComponent(Type _type)
