@@ -910,6 +910,7 @@ public class GameManager : MonoBehaviour {
     ScoreUI.Instance.ResetScore();
     ResetTimer();
     RefreshTimer();
+    revived = false;
     StartCoroutine("StartingCoroutine");
   }
 

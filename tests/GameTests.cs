@@ -110,9 +110,15 @@ public class GameTests : GameTest
         Assert.True(GameManager.Instance.gameUI.activeSelf);
         Assert.NotEqual(timer, Text<TimerUI>("timerText"));
 
+        Do("wait 30");
+        Assert.True(ReviveOffered);
+        Do("GameManager.ReviveGame");
+        WaitForPlay();
         Do("PauseUI.PauseGame", "PauseUI.RestartGame", "wait 0.1");
         Assert.Equal(0, Score);
         Assert.True(GameManager.Instance.GetIsCoutingdown() && GameManager.Instance.countdownUI.activeSelf);
+        Do("wait 36");
+        Assert.True(ReviveOffered);
         Do("PauseUI.QuitGame", "wait 0.1");
         Assert.Equal(0, Scene);
         Assert.Equal(1f, Time.timeScale);
