@@ -280,7 +280,8 @@ public class MarketUI : MonoBehaviour
 
         UpdateCoins();
 
-        SelectTheme(GlobalManager.Instance.GetThemeSelected());
+        currentThemeSelected = GlobalManager.Instance.GetThemeSelected();
+        SelectTheme(currentThemeSelected);
     }
 
     void UpdateCoins()
@@ -327,6 +328,7 @@ public class MarketUI : MonoBehaviour
         if (_boolean)
         {
             AudioManager.Instance.Play("Meteorite");
+            ShopUI.Instance.SetupShop();
             MenuManager.Instance.marketUI.SetActive(false);
             MenuManager.Instance.shopUI.SetActive(true);
             return;

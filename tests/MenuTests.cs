@@ -203,6 +203,8 @@ public class MenuTests : GameTest
         Do("MarketUI.BuyMoreDiamonds true");
         Assert.False(confirm[1].activeSelf || MenuManager.Instance.marketUI.activeSelf);
         Assert.True(MenuManager.Instance.shopUI.activeSelf);
+        Assert.Equal("0", Text<ShopUI>("coinsText"));
+        Assert.False(Shown<ShopUI>("searchingConnectionText"));
 
         Saved.AddCoins(110);
         Do("ShopUI.Back", "wait 1", "MenuUI.Market", "wait 1", "MarketUI.BuyPower 1");
@@ -225,6 +227,8 @@ public class MenuTests : GameTest
         Assert.Equal("Halloween", Text<MarketUI>("themeNameText"));
         Assert.True(confirm[1].activeSelf);
         Assert.False(Saved.GetPurchasedThemes(3));
+        Do("MarketUI.BuyMoreDiamonds false", "MarketUI.Back", "wait 1", "MenuUI.Market", "wait 1", "MarketUI.OpenThemesSection", "MarketUI.BuyTheme");
+        Assert.False(confirm[1].activeSelf);
     }
 
     [Fact]
