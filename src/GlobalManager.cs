@@ -47,6 +47,7 @@ public class GlobalManager : MonoBehaviour
         else if (Instance != this)
         {
             Destroy(gameObject);
+            return;
         }
         
 

@@ -234,6 +234,10 @@ public class MenuTests : GameTest
     [Fact]
     public void ProgressSurvivesARestart()
     {
+        Online();
+        Do("MenuUI.Shop", "wait 1", "ShopUI.WatchRewardedAd", "wait 0.1", "ShopUI.Back", "wait 1", "MenuUI.Play", "wait 1",
+            "GameModeUI.SelectCampaignMode", "wait 0.1", "LevelManager.Back", "wait 0.1");
+        Assert.Equal(10, ZPlayerPrefs.GetInt("Coins"));
         PlayLevel(0);
         SortRight(30);
         Do("wait 40", "PauseUI.QuitGame", "wait 0.1");
@@ -244,7 +248,7 @@ public class MenuTests : GameTest
         Assert.True(score > 50);
         Restart();
 
-        Assert.Equal(895, Saved.GetCoins());
+        Assert.Equal(905, Saved.GetCoins());
         Assert.Equal(score, Saved.GetLevelScore(0));
         Assert.Equal(score / 50, Saved.GetLevelStars(0));
         Assert.Equal(2, Saved.GetPower(2));
