@@ -134,6 +134,7 @@ public static class Scenes
         Get<GameObject>(game, "clone").AddComponent<Animator>();
         Nest(game, "gameUI", "clone", "countdown2secRect");
         Nest(game, "tipsUI", "tipsText");
+        game.tipsUI.SetActive(false);
         Set(game, "countdownImages", Children<Image>("countdownImages", 3, game.countdownUI.transform).ToArray());
         Set(game, "elementsToSortUI", Children<Image>("elementsToSortUI", 5, board));
         foreach (string side in new[] { "leftSortTypesUI", "rightSortTypesUI" }) {

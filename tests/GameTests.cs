@@ -14,6 +14,7 @@ public class GameTests : GameTest
         Do("MenuUI.Play", "wait 1", "GameModeUI.SelectCampaignMode", "wait 0.1", "LevelManager.PlayLevel 0", "wait 0.1");
         Image[] countdown = Field<Image[]>(GameManager.Instance, "countdownImages");
         Assert.Equal(new[] { "countdownSpritesGray 6", "countdownSpritesGray 7", "countdownSpritesGray 8" }, countdown.Select(image => image.sprite.name));
+        Assert.False(GameManager.Instance.tipsUI.activeSelf);
         Do("wait 0.3");
         Assert.Equal("countdownSprites 6", countdown[0].sprite.name);
         Do("wait 2.6");
