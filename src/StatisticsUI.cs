@@ -165,7 +165,6 @@ public class StatisticsUI : MonoBehaviour
                 OpenLevelsStats();
                 break;
         }
-        Application.Quit();
     }
 
 }

@@ -135,7 +135,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void StatisticsShowTheRecordsAndResettingThemQuits()
+    public void StatisticsShowTheRecordsAndResettingThemClearsThePage()
     {
         foreach (int score in new[] { 30, 10, 20, 5 })
             Saved.AddToTop10(score);
@@ -161,7 +161,9 @@ public class MenuTests : GameTest
         Do("StatisticsUI.ResetButton", "StatisticsUI.ResetData true");
         Assert.Equal(0, Saved.GetFirstScore());
         Assert.Equal(0, Saved.GetLevelScore(12));
-        Assert.True(Engine.QuitRequested);
+        Assert.False(Engine.QuitRequested);
+        Assert.True(MenuManager.Instance.statisticsUI.activeSelf);
+        Assert.Equal("1. 0\n2. 0\n3. 0\n4. 0\n", pages[0].text);
     }
 
     [Fact]
