@@ -59,8 +59,8 @@ public class GlobalManager : MonoBehaviour
     }
 
     /// <summary>
-    /// GamesPlayed is read first because a stored zero marks a first run, which writes defaults
-    /// before the other values are read back.
+    /// A missing GamesPlayed key marks a first run, which writes defaults before the other values
+    /// are read back.
     /// </summary>
     private void LoadData()
     {
@@ -69,7 +69,7 @@ public class GlobalManager : MonoBehaviour
         LoadGamesPlayed();
 
         // On a first run the defaults are saved so the loads that follow find every key present.
-        if (gamesPlayed == 0)
+        if (!ZPlayerPrefs.HasKey("GamesPlayed"))
         {
             SetupGame();
             

@@ -34,6 +34,11 @@ namespace UnityEngine
             values = null;
         }
 
+        public static bool HasKey(string _key)
+        {
+            return Values.ContainsKey(_key);
+        }
+
         public static int GetInt(string _key)
         {
             return Values.TryGetValue(_key, out string value) ? int.Parse(value) : 0;

@@ -7,6 +7,11 @@ public static class ZPlayerPrefs
 {
     public static void Initialize(string _password, string _salt) { }
 
+    public static bool HasKey(string _key)
+    {
+        return PlayerPrefs.HasKey(_key);
+    }
+
     public static int GetInt(string _key)
     {
         return PlayerPrefs.GetInt(_key);

@@ -20,7 +20,6 @@ public class MenuTests : GameTest
     [Fact]
     public void StartOpensOnTheSavedThemeLanguageAndAudio()
     {
-        Saved.IncrementGamesPlayed();
         Saved.SetThemeSelected(1);
         Saved.SetLanguageSelected(2);
         Said();
