@@ -50,10 +50,11 @@ public class PowersUI : MonoBehaviour {
         }
         secondsToAdd.color = new Color(secondsToAdd.color.r, secondsToAdd.color.g, secondsToAdd.color.b, GlobalManager.Instance.GetPower(2) > 0 ? 1 : FADE_AMOUNT);
 
-        // Mode 1 always fades add seconds, even when owned, since UsePower refuses every power in
+        // Mode 1 always fades every power, even when owned, since UsePower refuses every power in
         // that mode.
         if (GlobalManager.Instance.GetSelectedGameMode() == 1) {
-            powers[2].color = new Color(powers[2].color.r, powers[2].color.g, powers[2].color.b, FADE_AMOUNT);
+            for (int i = 0; i < 3; ++i)
+                powers[i].color = new Color(powers[i].color.r, powers[i].color.g, powers[i].color.b, FADE_AMOUNT);
             secondsToAdd.color = new Color(secondsToAdd.color.r, secondsToAdd.color.g, secondsToAdd.color.b, FADE_AMOUNT);
         }
     }
