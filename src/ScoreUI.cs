@@ -41,7 +41,7 @@ public class ScoreUI : MonoBehaviour {
 		if (comboAnswers < 5) {
 			++comboAnswers;
 		}
-		else if (comboAnswers == 5) {
+		else if (comboAnswers == 5 && art < GameManager.Instance.GetLocalMaxReactionTime()) {
 			if (multiplier != 10) {
 				multiplierAnimator.SetTrigger("Play");
 				comboAnswers = 0;
