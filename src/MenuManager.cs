@@ -118,6 +118,7 @@ public class MenuManager : MonoBehaviour
             yield break;
         }
 
+        www.Dispose();
         StartWatchingAd();
     }
 }

@@ -147,6 +147,7 @@ public class ShopUI : MonoBehaviour
             NoInternetConnection();
             yield break;
         }
+        www.Dispose();
         StartWatchingAd();
         #endregion
     }
