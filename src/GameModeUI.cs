@@ -31,7 +31,7 @@ public class GameModeUI : MonoBehaviour {
   /// Shows or hides the lock badges using the same tests the select methods use to refuse entry.
   /// </summary>
   public void SetupGameMode() {
-    if (GlobalManager.Instance.CalculateStartToUnlockLevel(UNLOCK_ENDLESS)
+    if (GlobalManager.Instance.CalculateStarsToUnlockLevel(UNLOCK_ENDLESS)
           > GlobalManager.Instance.GetTotalStars())
       endlessButton.transform.Find("Locked").gameObject.SetActive(true);
     else
@@ -51,7 +51,7 @@ public class GameModeUI : MonoBehaviour {
   }
 
   public void SelectEndlessMode() {
-    if (GlobalManager.Instance.CalculateStartToUnlockLevel(UNLOCK_ENDLESS)
+    if (GlobalManager.Instance.CalculateStarsToUnlockLevel(UNLOCK_ENDLESS)
                 > GlobalManager.Instance.GetTotalStars()) {
       endlessButton.GetComponentInParent<Animator>().SetTrigger("Locked");
       AudioManager.Instance.Play("Locked");

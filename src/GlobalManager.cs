@@ -12,7 +12,7 @@ public class GlobalManager : MonoBehaviour
     /// Length of the sorted score table; the getters below index slots 7 to 9 directly, so it must
     /// stay at least 10.
     /// </summary>
-    private const int TOP_5 = 10;
+    private const int TOP_10 = 10;
     private const int N_LEVELS = 56;
     private const int N_TIMES = 2;
     private const int N_THEMES = 4;
@@ -23,7 +23,7 @@ public class GlobalManager : MonoBehaviour
     private int languageSelected;
     private bool fromGame;
     private int coins;
-    private int[] top10 = new int[TOP_5];
+    private int[] top10 = new int[TOP_10];
     private int[] levelsScore = new int[N_LEVELS];
     private int[] levelsStars = new int[N_LEVELS];
     private int[] timeScore = new int[N_TIMES];
@@ -145,7 +145,7 @@ public class GlobalManager : MonoBehaviour
         
         coins = 0;
         
-        top10 = new int[TOP_5];
+        top10 = new int[TOP_10];
         levelsScore = new int[N_LEVELS];
         levelsStars = new int[N_LEVELS];
         timeScore = new int[N_TIMES];
@@ -621,7 +621,7 @@ public class GlobalManager : MonoBehaviour
     /// Stars needed to unlock a level. Each step adds 2, plus 1 more whenever the step count is 2,
     /// 5, 8 and so on. For indexes 0 to 5 this gives 0, 2, 5, 7, 9, 12.
     /// </summary>
-    public int CalculateStartToUnlockLevel(int _index)
+    public int CalculateStarsToUnlockLevel(int _index)
     {
         var toReturn = 0;
 

@@ -54,7 +54,7 @@ public class LevelManager : MonoBehaviour
         
         foreach (var level in levels)
         {
-            int unlockStars = GlobalManager.Instance.CalculateStartToUnlockLevel(levelIndex);
+            int unlockStars = GlobalManager.Instance.CalculateStarsToUnlockLevel(levelIndex);
             int roundStars = GlobalManager.Instance.CalculateTotalStarsToLevel(levelIndex);
             // Shows the smaller of the unlock requirement and the stars earned up to this level.
             // For example, if 2 stars have been earned and 5 are required, the label reads 2/5.
@@ -119,7 +119,7 @@ public class LevelManager : MonoBehaviour
     public void PlayLevel(int _level)
     {
         // Uses the same rule as SetupLevels, so a button shown as locked is also refused here.
-        if (GlobalManager.Instance.CalculateStartToUnlockLevel(_level) > GlobalManager.Instance.GetTotalStars())
+        if (GlobalManager.Instance.CalculateStarsToUnlockLevel(_level) > GlobalManager.Instance.GetTotalStars())
         {
             levels[_level].GetComponentInParent<Animator>().SetTrigger("Locked");
             
@@ -160,7 +160,7 @@ public class LevelManager : MonoBehaviour
     public void SelectBlock(int _block)
     {
         // A block is locked while its first level, at _block * 8, is locked.
-        if (GlobalManager.Instance.CalculateStartToUnlockLevel(_block * 8) > GlobalManager.Instance.GetTotalStars())
+        if (GlobalManager.Instance.CalculateStarsToUnlockLevel(_block * 8) > GlobalManager.Instance.GetTotalStars())
         {
             blocks[_block].GetComponent<Animator>().SetTrigger("Locked");
             AudioManager.Instance.Play("Locked");            

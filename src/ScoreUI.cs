@@ -36,12 +36,12 @@ public class ScoreUI : MonoBehaviour {
 
 	}
 
-	public void IncrementScore(float art) {
+	public void IncrementScore(float _reactionTime) {
 		
 		if (comboAnswers < 5) {
 			++comboAnswers;
 		}
-		else if (comboAnswers == 5 && art < GameManager.Instance.GetLocalMaxReactionTime()) {
+		else if (comboAnswers == 5 && _reactionTime < GameManager.Instance.GetLocalMaxReactionTime()) {
 			if (multiplier != 10) {
 				multiplierAnimator.SetTrigger("Play");
 				comboAnswers = 0;
@@ -50,7 +50,7 @@ public class ScoreUI : MonoBehaviour {
 		}
 
 
-		if (art >= GameManager.Instance.GetLocalMaxReactionTime()) {
+		if (_reactionTime >= GameManager.Instance.GetLocalMaxReactionTime()) {
 			DecrementScore();
 			return;
 		}

@@ -97,10 +97,10 @@ public class StatisticsUI : MonoBehaviour
         endlessScoreGO.SetActive(index == 1 ? true : false);
         levelsScoreGO.SetActive(index == 2 ? true : false);
 
-        int _selected = GlobalManager.Instance.GetThemeSelected();
-        buttons[0].color = index == 0 ? selected[_selected] : unSelected[_selected];
-        buttons[1].color = index == 1 ? selected[_selected] : unSelected[_selected];
-        buttons[2].color = index == 2 ? selected[_selected] : unSelected[_selected];
+        int indexTheme = GlobalManager.Instance.GetThemeSelected();
+        buttons[0].color = index == 0 ? selected[indexTheme] : unSelected[indexTheme];
+        buttons[1].color = index == 1 ? selected[indexTheme] : unSelected[indexTheme];
+        buttons[2].color = index == 2 ? selected[indexTheme] : unSelected[indexTheme];
     }
 
     private void Update()

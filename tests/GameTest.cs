@@ -102,7 +102,7 @@ public abstract class GameTest : IDisposable
     /// </summary>
     protected static void EarnStarsTo(int _level)
     {
-        for (int i = 0; Saved.GetTotalStars() < Saved.CalculateStartToUnlockLevel(_level); i++)
+        for (int i = 0; Saved.GetTotalStars() < Saved.CalculateStarsToUnlockLevel(_level); i++)
             Saved.SetLevelStars(i, 3);
     }
 
