@@ -131,7 +131,7 @@ public class LevelManager : MonoBehaviour
         AudioManager.Instance.Play("Click");
         GlobalManager.Instance.SetLevelSelected(_level);
         // Assumes the game scene directly follows this one in the build order.
-        SceneManager.LoadScene((SceneManager.GetActiveScene().buildIndex) + 1);
+        SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex + 1);
     }
 
     /// <summary>

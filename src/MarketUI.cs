@@ -305,11 +305,11 @@ public class MarketUI : MonoBehaviour
         
         // Index 0 is the powers section and 1 the themes section; the border is shown on the
         // section that is not selected.
-        powersSection.SetActive(index == 0 ? true : false);
-        themesSection.SetActive(index == 1 ? true : false);
+        powersSection.SetActive(index == 0);
+        themesSection.SetActive(index == 1);
 
-        borders[0].SetActive(index == 0 ? false : true);
-        borders[1].SetActive(index == 1 ? false : true);
+        borders[0].SetActive(index != 0);
+        borders[1].SetActive(index != 1);
 
         int indexTheme = GlobalManager.Instance.GetThemeSelected();
 

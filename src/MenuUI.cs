@@ -262,9 +262,8 @@ public class MenuUI : MonoBehaviour
 
         dailyRewardsImage.sprite = dailyRewardsSprites[dailyRewardsAreAvailable ? 0 : 1];
 
-        GameObject previous = dailyRewardsImage.transform.GetChild(0).gameObject;
         // The child marker is shown only when rewards are not available.
-        previous.SetActive(dailyRewardsAreAvailable == true ? false : true);
+        dailyRewardsImage.transform.GetChild(0).gameObject.SetActive(!dailyRewardsAreAvailable);
     }
 
     public void AudioOffOn()

@@ -93,9 +93,9 @@ public class StatisticsUI : MonoBehaviour
 
     private void SelectButton(int index) {
         selectedButton = index;
-        timeScoreGO.SetActive(index == 0 ? true : false);
-        endlessScoreGO.SetActive(index == 1 ? true : false);
-        levelsScoreGO.SetActive(index == 2 ? true : false);
+        timeScoreGO.SetActive(index == 0);
+        endlessScoreGO.SetActive(index == 1);
+        levelsScoreGO.SetActive(index == 2);
 
         int indexTheme = GlobalManager.Instance.GetThemeSelected();
         buttons[0].color = index == 0 ? selected[indexTheme] : unSelected[indexTheme];
