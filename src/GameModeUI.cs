@@ -57,7 +57,7 @@ public class GameModeUI : MonoBehaviour {
       AudioManager.Instance.Play("Locked");
       return;
     }
-    GlobalManager.Instance.SelectGameMode(1);
+    GlobalManager.Instance.SelectGameMode(GameObjects.ENDLESS);
     SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex + 2);
   }
 
@@ -78,7 +78,7 @@ public class GameModeUI : MonoBehaviour {
     }
     timeIsSelected = true;
 
-    GlobalManager.Instance.SelectGameMode(2);
+    GlobalManager.Instance.SelectGameMode(GameObjects.TIME);
 
     animator.SetTrigger("OpenTimeMode");
   }

@@ -50,9 +50,9 @@ public class PowersUI : MonoBehaviour {
         }
         secondsToAdd.color = new Color(secondsToAdd.color.r, secondsToAdd.color.g, secondsToAdd.color.b, GlobalManager.Instance.GetPower(2) > 0 ? 1 : FADE_AMOUNT);
 
-        // Mode 1 always fades every power, even when owned, since UsePower refuses every power in
+        // Endless always fades every power, even when owned, since UsePower refuses every power in
         // that mode.
-        if (GlobalManager.Instance.GetSelectedGameMode() == 1) {
+        if (GlobalManager.Instance.GetSelectedGameMode() == GameObjects.ENDLESS) {
             for (int i = 0; i < 3; ++i)
                 powers[i].color = new Color(powers[i].color.r, powers[i].color.g, powers[i].color.b, FADE_AMOUNT);
             secondsToAdd.color = new Color(secondsToAdd.color.r, secondsToAdd.color.g, secondsToAdd.color.b, FADE_AMOUNT);
@@ -75,11 +75,11 @@ public class PowersUI : MonoBehaviour {
     }
 
     /// <summary>
-    /// Fails when none owned, already used this round, or mode 1. The stock is only decremented on
-    /// success.
+    /// Fails when none owned, already used this round, or in endless. The stock is only decremented
+    /// on success.
     /// </summary>
     public bool UsePower(int _index) { // return true if power was activated/used, false otherwise
-        if (GlobalManager.Instance.GetPower(_index) <= 0 || powersUsed[_index] || GlobalManager.Instance.GetSelectedGameMode() == 1) {
+        if (GlobalManager.Instance.GetPower(_index) <= 0 || powersUsed[_index] || GlobalManager.Instance.GetSelectedGameMode() == GameObjects.ENDLESS) {
             powers[_index].GetComponent<Animator>().SetTrigger("Locked");
             AudioManager.Instance.Play("Locked");
             return false;
