@@ -624,13 +624,6 @@ public class GameManager : MonoBehaviour {
       toSwitch = true;
     }
 
-    if ((gameMode == 0 && level >= 49) ||
-        (gameMode != 0 && level == 49))
-    {
-      letterX = 0;
-      toSwitch = true;
-    }
-
     if ((gameMode == 0 && level >= 50) ||
         (gameMode != 0 && level == 50))
     {
