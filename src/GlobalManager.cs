@@ -625,15 +625,11 @@ public class GlobalManager : MonoBehaviour
     {
         var toReturn = 0;
 
-        var grp = 0;
-        
         for (int i = 0; i < _index; i++)
         {
             toReturn += 2;
-        
-            grp += 1;
 
-            if (grp % 3 == 2)
+            if ((i + 1) % 3 == 2)
             {
                 toReturn += 1;
             }
